@@ -8,7 +8,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Gsm
     /// <summary>
     /// Provides an interface to create attributes.
     /// </summary>
-    public static class AttributeFactory
+    public class AttributeFactory : RFSigAn.AttributeFactory
     {
         /// <summary>
         /// Provides an interface to create ORFS result attributes.

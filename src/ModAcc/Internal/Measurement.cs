@@ -46,7 +46,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Gsm.ModAcc.Internal
         /// <summary>
         /// Gets measurement enable attribute identifier.
         /// </summary>
-        public static int MeasurementEnabledAttributeIdentifier => (int)AttributeTag.ModAcc_MeasurementEnabled;
+        public static int MeasurementEnabledAttributeIdentifier => 4198400;
 
         /// <summary>
         /// Gets the name.

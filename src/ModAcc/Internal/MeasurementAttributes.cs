@@ -25,9 +25,9 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Gsm.ModAcc.Internal
         /// <summary>
         /// Returns the attributes in the order they are added below.
         /// </summary>
-        public static IEnumerable<RFSigAn.IDriverAttribute> CreateMeasurementAttributes()
+        public static IEnumerable<InstrumentFramework.RFSigAn.IDriverAttribute> CreateMeasurementAttributes()
         {
-            var attributes = new List<RFSigAn.IDriverAttribute>();
+            var attributes = new List<InstrumentFramework.RFSigAn.IDriverAttribute>();
 
             #region Custom Attributes
 

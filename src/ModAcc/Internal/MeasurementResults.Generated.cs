@@ -1,5 +1,3 @@
-using NationalInstruments.InstrumentFramework.RFmx.Plugin.Commands;
-using NationalInstruments.InstrumentFramework.RFmx.Plugin.GrpcDriverClient;
 using NationalInstruments.InstrumentFramework.RFmx.RFSigAn;
 using NationalInstruments.InstrumentFramework.RFSigAn;
 using System.Collections.Generic;

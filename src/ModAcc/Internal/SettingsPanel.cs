@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using NationalInstruments.ConfigurationEditor;
 using NationalInstruments.InstrumentFramework.RFSigAn;
 
 namespace NationalInstruments.InstrumentFramework.RFmx.Gsm.ModAcc.Internal

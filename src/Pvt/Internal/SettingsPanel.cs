@@ -1,6 +1,5 @@
 using NationalInstruments.InstrumentFramework.RFSigAn;
 using System.Collections.Generic;
-using NationalInstruments.InstrumentFramework.Plugin.RFSignalAnalyzer;
 using System.Linq;
 using NationalInstruments.InstrumentFramework.RFSigAn.Resources;
 
