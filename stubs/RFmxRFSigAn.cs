@@ -811,36 +811,35 @@ namespace NationalInstruments.InstrumentFramework.RFmx.RFSigAn
     {
     }
 
-    /// <summary>A result shows while its measurement is enabled.</summary>
-    public sealed class MeasurementResultStateChecker : BaseEnabledStateChecker
+    /// <summary>Enabled, and visible while its condition on the attributes holds.</summary>
+    public abstract class PredicateStateChecker : BaseEnabledStateChecker
     {
-        private readonly string _measurementEnabledTag;
+        private readonly Func<IEnumerable<IDriverAttribute>, bool> _visible;
 
-        public MeasurementResultStateChecker(string measurementEnabledTag) => _measurementEnabledTag = measurementEnabledTag;
+        protected PredicateStateChecker(Func<IEnumerable<IDriverAttribute>, bool> visible) => _visible = visible;
 
         public override void CheckState(IEnumerable<IDriverAttribute> attributes, IDeviceCapabilities deviceCapabilities, out bool visible, out bool enabled)
         {
             enabled = true;
-            visible = AttributeUtility.IsTrue(attributes, _measurementEnabledTag);
+            visible = _visible(attributes);
+        }
+    }
+
+    /// <summary>A result shows while its measurement is enabled.</summary>
+    public sealed class MeasurementResultStateChecker : PredicateStateChecker
+    {
+        public MeasurementResultStateChecker(string measurementEnabledTag)
+            : base(attributes => AttributeUtility.IsTrue(attributes, measurementEnabledTag))
+        {
         }
     }
 
     /// <summary>A trace shows while its measurement and the measurement's traces are enabled.</summary>
-    public sealed class MeasurementTraceStateChecker : BaseEnabledStateChecker
+    public sealed class MeasurementTraceStateChecker : PredicateStateChecker
     {
-        private readonly string _measurementEnabledTag;
-        private readonly string _allTracesEnabledTag;
-
         public MeasurementTraceStateChecker(string measurementEnabledTag, string allTracesEnabledTag)
+            : base(attributes => AttributeUtility.IsTrue(attributes, measurementEnabledTag) && AttributeUtility.IsTrue(attributes, allTracesEnabledTag))
         {
-            _measurementEnabledTag = measurementEnabledTag;
-            _allTracesEnabledTag = allTracesEnabledTag;
-        }
-
-        public override void CheckState(IEnumerable<IDriverAttribute> attributes, IDeviceCapabilities deviceCapabilities, out bool visible, out bool enabled)
-        {
-            enabled = true;
-            visible = AttributeUtility.IsTrue(attributes, _measurementEnabledTag) && AttributeUtility.IsTrue(attributes, _allTracesEnabledTag);
         }
     }
 
@@ -875,44 +874,29 @@ namespace NationalInstruments.InstrumentFramework.RFmx.RFSigAn
     }
 
     /// <summary>Visible while the count attribute is above zero.</summary>
-    public sealed class CountAttributeBasedVisibilityStateChecker : BaseEnabledStateChecker
+    public sealed class CountAttributeBasedVisibilityStateChecker : PredicateStateChecker
     {
-        private readonly string _countAttributeTag;
-
-        public CountAttributeBasedVisibilityStateChecker(string countAttributeTag) => _countAttributeTag = countAttributeTag;
-
-        public override void CheckState(IEnumerable<IDriverAttribute> attributes, IDeviceCapabilities deviceCapabilities, out bool visible, out bool enabled)
+        public CountAttributeBasedVisibilityStateChecker(string countAttributeTag)
+            : base(attributes => AttributeUtility.LongValue(attributes, countAttributeTag) > 0)
         {
-            enabled = true;
-            visible = AttributeUtility.LongValue(attributes, _countAttributeTag) > 0;
         }
     }
 
     /// <summary>Visible while the automatic setting that it depends on is off.</summary>
-    public sealed class AutoAttributeBasedVisibilityStateChecker : BaseEnabledStateChecker
+    public sealed class AutoAttributeBasedVisibilityStateChecker : PredicateStateChecker
     {
-        private readonly string _autoAttributeTag;
-
-        public AutoAttributeBasedVisibilityStateChecker(string autoAttributeTag) => _autoAttributeTag = autoAttributeTag;
-
-        public override void CheckState(IEnumerable<IDriverAttribute> attributes, IDeviceCapabilities deviceCapabilities, out bool visible, out bool enabled)
+        public AutoAttributeBasedVisibilityStateChecker(string autoAttributeTag)
+            : base(attributes => !AttributeUtility.IsTrue(attributes, autoAttributeTag))
         {
-            enabled = true;
-            visible = !AttributeUtility.IsTrue(attributes, _autoAttributeTag);
         }
     }
 
     /// <summary>Visible while the trigger type is not None.</summary>
-    public sealed class TriggerEnabledStateChecker : BaseEnabledStateChecker
+    public sealed class TriggerEnabledStateChecker : PredicateStateChecker
     {
-        private readonly string _triggerTypeTag;
-
-        public TriggerEnabledStateChecker(string triggerTypeTag) => _triggerTypeTag = triggerTypeTag;
-
-        public override void CheckState(IEnumerable<IDriverAttribute> attributes, IDeviceCapabilities deviceCapabilities, out bool visible, out bool enabled)
+        public TriggerEnabledStateChecker(string triggerTypeTag)
+            : base(attributes => AttributeUtility.LongValue(attributes, triggerTypeTag) != (long)RFmxTriggerType.None)
         {
-            enabled = true;
-            visible = AttributeUtility.LongValue(attributes, _triggerTypeTag) != (long)RFmxTriggerType.None;
         }
     }
 
@@ -1078,21 +1062,11 @@ namespace NationalInstruments.InstrumentFramework.RFmx.RFSigAn
 namespace NationalInstruments.InstrumentFramework.RFmx.RFSigAn.Internal
 {
     /// <summary>Visible while the trigger type equals the given type.</summary>
-    public sealed class TriggerTypeStateChecker : BaseEnabledStateChecker
+    public sealed class TriggerTypeStateChecker : PredicateStateChecker
     {
-        private readonly string _triggerTypeTag;
-        private readonly RFmxTriggerType _triggerType;
-
         public TriggerTypeStateChecker(string triggerTypeTag, RFmxTriggerType triggerType)
+            : base(attributes => AttributeUtility.LongValue(attributes, triggerTypeTag) == (long)triggerType)
         {
-            _triggerTypeTag = triggerTypeTag;
-            _triggerType = triggerType;
-        }
-
-        public override void CheckState(IEnumerable<IDriverAttribute> attributes, IDeviceCapabilities deviceCapabilities, out bool visible, out bool enabled)
-        {
-            enabled = true;
-            visible = AttributeUtility.LongValue(attributes, _triggerTypeTag) == (long)_triggerType;
         }
     }
 
@@ -1120,16 +1094,11 @@ namespace NationalInstruments.InstrumentFramework.RFmx.RFSigAn.Internal
     }
 
     /// <summary>Visible while the repeated collection holds a single instance.</summary>
-    public sealed class SingleRepeatedCollectionStateChecker : BaseEnabledStateChecker
+    public sealed class SingleRepeatedCollectionStateChecker : PredicateStateChecker
     {
-        private readonly string _countAttributeTag;
-
-        public SingleRepeatedCollectionStateChecker(string countAttributeTag) => _countAttributeTag = countAttributeTag;
-
-        public override void CheckState(IEnumerable<IDriverAttribute> attributes, IDeviceCapabilities deviceCapabilities, out bool visible, out bool enabled)
+        public SingleRepeatedCollectionStateChecker(string countAttributeTag)
+            : base(attributes => AttributeUtility.LongValue(attributes, countAttributeTag) == 1)
         {
-            enabled = true;
-            visible = AttributeUtility.LongValue(attributes, _countAttributeTag) == 1;
         }
     }
 

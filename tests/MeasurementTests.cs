@@ -70,6 +70,7 @@ namespace Gsm.Tests
             Assert.Equal(new[] { (string.Empty, 2), ("Modulation", 5), ("Switching", 5) }, orfs.ResultsTablesGroupings.Select(grouping => (grouping.Heading, grouping.Results.Count)));
             Assert.Equal(new[] { (-200e3, -40.0), (200e3, -41.0) }, ((PointWaveform)orfs.Traces[0].Attributes.Single().Value).Points.Select(point => (point.X, point.Y)));
             Assert.Equal(orfs.Traces[0], orfs.DefaultVisibleTraces.Single());
+            Assert.Equal(new[] { "ORFS_Averaging_Enabled", "ORFS_Averaging_Count", "ORFS_MeasurementType" }, orfs.GetDataCaptureConfigurationAttributesTag());
         }
 
         [Fact]
@@ -124,6 +125,7 @@ namespace Gsm.Tests
             Assert.Equal(new[] { ("Signal Power", -3.5f), ("Upper Mask", -1f), ("Lower Mask", -6f) }, trace.Attributes.Select(attribute => (attribute.DisplayName, ((AnalogWaveform<float>)attribute.Value).Samples[2])));
             Assert.Equal((AttributeTag.ReferenceLevelInDbmUnit.ToString(), (object)-10.0), (trace.ReferenceLevelAttribute.Tag, trace.ReferenceLevelAttribute.Value));
             Assert.Equal(("PVTTrace", true), (trace.SignalName, ((IResult)trace).Available));
+            Assert.Equal(new[] { "PVT_Averaging_Enabled", "PVT_Averaging_Count" }, pvt.GetDataCaptureConfigurationAttributesTag());
         }
 
         [Fact]
