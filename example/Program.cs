@@ -90,6 +90,7 @@ Console.WriteLine($"reference level before auto level: {referenceLevel.ValueText
 referenceLevel.Update(driver);
 Console.WriteLine($"reference level after auto level: {referenceLevel.ValueText}");
 Console.WriteLine($"Commit: {modeOperations.Commit(string.Empty)}");
+modeAttributes.Concat(modeCollections.SelectMany(c => c.AllAttributes)).ForEach(attribute => attribute.Update(driver));
 var triggerType = byTag[AttributeTag.Trigger_Type.ToString()];
 var trigger = triggerType.ValueText;
 triggerType.ValueText = "Software";
