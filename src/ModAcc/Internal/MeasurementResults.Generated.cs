@@ -297,7 +297,8 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Gsm.ModAcc.Internal
 					double.NaN,
 					new DefaultMetricUnitsChecker(Units.Degrees),
 					new DefaultDoubleRangeChecker(double.NegativeInfinity, double.PositiveInfinity),
-					new PercentageFormatter(),
+					2,
+					DoubleFormattingMode.FixedFigures,
 					true),
 				AttributeFactory.CreateDoubleAttribute(
 					AttributeAccess.Get,
@@ -313,7 +314,8 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Gsm.ModAcc.Internal
 					double.NaN,
 					new DefaultMetricUnitsChecker(Units.Degrees),
 					new DefaultDoubleRangeChecker(double.NegativeInfinity, double.PositiveInfinity),
-					new PercentageFormatter(),
+					2,
+					DoubleFormattingMode.FixedFigures,
 					true),
 				AttributeFactory.CreateDoubleAttribute(
 					AttributeAccess.Get,
@@ -329,7 +331,8 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Gsm.ModAcc.Internal
 					double.NaN,
 					new DefaultMetricUnitsChecker(Units.Degrees),
 					new DefaultDoubleRangeChecker(double.NegativeInfinity, double.PositiveInfinity),
-					new PercentageFormatter(),
+					2,
+					DoubleFormattingMode.FixedFigures,
 					true),
 				AttributeFactory.CreateDoubleAttribute(
 					AttributeAccess.Get,
@@ -494,7 +497,8 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Gsm.ModAcc.Internal
 					double.NaN,
 					new DefaultMetricUnitsChecker(Units.Degrees),
 					new DefaultDoubleRangeChecker(double.NegativeInfinity, double.PositiveInfinity),
-					new FrequencyFormatter(),
+					2,
+					DoubleFormattingMode.FixedFigures,
 					true),
 				AttributeFactory.CreateDoubleAttribute(
 					AttributeAccess.Get,
